@@ -28,6 +28,7 @@ public class MainMenuManager : MonoBehaviour
 
     private void Awake()
     {
+        Instance = this;
         EnablePanel(mainMenuPanel);
         _audio = GetComponent<AudioSource>();
         anim = shareRateMorePanel.GetComponent<Animator>();

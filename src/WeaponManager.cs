@@ -63,14 +63,14 @@ public class WeaponManager : MonoBehaviour
 
         if (GoogleMobileAdsManager.Instance.isVideoWatched == true && isStaminaAdWatched == false)
         {
-            UnityAdsManager.Instance.isVideoWatched = false;
+            GoogleMobileAdsManager.Instance.isVideoWatched = false;
             SaveManager.Instance.state.isHealthPurchased = true;
         }
 
         if (GoogleMobileAdsManager.Instance.isVideoWatched == true && isHealthAdWatched == false)
         {
-            UnityAdsManager.Instance.isVideoWatched = false;
-            SaveManager.Instance.state.isStaminaPurchased = false;
+            GoogleMobileAdsManager.Instance.isVideoWatched = false;
+            SaveManager.Instance.state.isStaminaPurchased = true;
         }
 
         // Both ad buttons stay enabled only while a Google rewarded video is loaded.
@@ -293,7 +293,7 @@ public class WeaponManager : MonoBehaviour
 
     public void OnWatchAdStamina()
     {
-        isHealthAdWatched = true;
+        isStaminaAdWatched = true;
         GoogleMobileAdsManager.Instance.ShowRewardBasedVideo();
     }
 

@@ -234,6 +234,7 @@ public class MainMenuManager : MonoBehaviour
     {
 
         EnablePanel(optionPanel);
+        SetSliderValues();
 
 
     }

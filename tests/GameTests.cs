@@ -61,6 +61,20 @@ public class GameTests
     }
 
     [Fact]
+    public void MenuSettingsAreSavedAppliedAndShownOnTheOptionSliders()
+    {
+        Assert.Contains("quality level 0", Play(ToMenu));
+        Assert.Contains("quality level 2", Play("call MainMenuManager.OnSetQuality 2\ncall MainMenuManager.OnMusicButton 0.25\ncall MainMenuManager.OnSoundButton 0.5\ncall MainMenuManager.OnMouseSensitivitySlider 4"));
+        Assert.Equal("0.25", Get("MainMenuManager._audio.volume"));
+        Host.Start();
+        Assert.DoesNotContain("quality level", Play(ToMenu + "\ncall MainMenuManager.OnOptionButton"));
+        Assert.Equal("qualitySlider: active, value 2", Show("qualitySlider"));
+        Assert.Equal("musicSlider: active, value 0.25", Show("musicSlider"));
+        Assert.Equal("soundSlider: active, value 0.5", Show("soundSlider"));
+        Assert.Equal(("0.25", "0.5", "4"), (Get("MainMenuManager._audio.volume"), Get("SoundManager._sound.volume"), Get("SaveManager.state.mouseSensitivity")));
+    }
+
+    [Fact]
     public void TheMusicButtonMutesWithItsOffIconAndTheToggleFlipsTheIcon()
     {
         Play(ToMenu + "\ncall MainMenuManager.OnMusicButton musicOffButton");
@@ -249,6 +263,35 @@ public class GameTests
         Assert.Equal(("200", "200"), (Get("vThirdPersonController.maxHealth"), Get("vThirdPersonController.currentHealth")));
         Assert.Equal("tutorialPanel: active", Show("tutorialPanel"));
         Assert.Equal("0", Get("Time.timeScale"));
+    }
+
+    [Fact]
+    public void NextPagesTheTutorialClosesItAfterTheLastImageAndTheNextMatchHasNone()
+    {
+        Play(ToMenu + "\n" + ToMatch + "\ncall GameManager.NextTutorial");
+        Assert.Equal("tutorialImages0: active", Show("tutorialImages0"));
+        Play("call GameManager.NextTutorial\ncall GameManager.NextTutorial");
+        Assert.Equal("tutorialImages0: inactive", Show("tutorialImages0"));
+        Assert.Equal("tutorialImages2: active", Show("tutorialImages2"));
+        Assert.Equal("0", Get("Time.timeScale"));
+        Play("call GameManager.NextTutorial");
+        Assert.Equal("tutorialPanel: inactive", Show("tutorialPanel"));
+        Assert.Equal("1", Get("Time.timeScale"));
+        Assert.True(Saved().isTutorialWatched);
+        Play("call GameManager.OnRestartButton\nwait 1.1");
+        Assert.Equal("tutorialPanel: inactive", Show("tutorialPanel"));
+        Assert.Equal("1", Get("Time.timeScale"));
+    }
+
+    [Fact]
+    public void SkipClosesTheTutorialShowsTheBannerAndTheMatchRunsOnToItsWin()
+    {
+        Play(ToMenu + "\n" + ToMatch);
+        Assert.Contains("ad: Google banner shown", Play("call GameManager.OnSkipButton"));
+        Assert.Equal("tutorialPanel: inactive", Show("tutorialPanel"));
+        Assert.Equal("1", Get("Time.timeScale"));
+        Play("destroy Enemy0\ndestroy Enemy1\nwait 0.6");
+        Assert.Equal("gameWinPanel: active", Show("gameWinPanel"));
     }
 
     [Fact]

@@ -298,12 +298,14 @@ namespace Invector.CharacterController
         /// j counts shown images; once it equals the image count the tutorial closes and play
         /// resumes.
         /// </summary>
-        private void NextTutorial()
+        public void NextTutorial()
         {
             if (j == tutorialImages.Length)
             {
                 Time.timeScale = 1;
                 EnablePanel(gamePlayPanel);
+                SaveManager.Instance.state.isTutorialWatched = true;
+                SaveManager.Instance.Save();
             }
             else
             {
@@ -500,6 +502,7 @@ namespace Invector.CharacterController
 
         public void OnSkipButton()
         {
+            Time.timeScale = 1;
             EnablePanel(gamePlayPanel);
             if (!GoogleMobileAdsManager.Instance.isBannerShown)
             {

@@ -127,6 +127,7 @@ public static class Host
         game.currentReward = 100;
         game.tutorialImages = Arr("tutorialImages", 3);
         Fill(game, 5);
+        game.multiplyRewardButton.onClick.AddListener(game.OnMultiplayRewardButton);
         Obj("tutorialPanel").AddComponent<TutorialManager>();
         var spawn = Add<PlayerSpawnPosition>("SpawnPosition");
         spawn.gameObject.tag = "SpawnPosition";

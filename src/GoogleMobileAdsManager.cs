@@ -19,7 +19,8 @@ public class GoogleMobileAdsManager : MonoBehaviour
 
     public bool isBannerShown;
     public bool isVideoReady;
-    // Set when a rewarded video pays its reward; the callers clear it.
+    // Set when a rewarded video pays its reward; the callers clear it, and so does the next
+    // video shown, so one video's reward is never taken for another's.
     public bool isVideoWatched;
 
     private void Awake()
@@ -92,6 +93,7 @@ public class GoogleMobileAdsManager : MonoBehaviour
 
     public void ShowRewardBasedVideo()
     {
+        isVideoWatched = false;
         if (rewardBasedVideo.IsLoaded())
         {
             rewardBasedVideo.Show();

@@ -46,12 +46,9 @@ public class SelectionPanelManager : MonoBehaviour
         inventoryButtonImage.sprite = unTappedInventory;
     }
 
-    /// <summary>
-    /// weaponSelectionPanel is not hidden here, so returning to the weapon panel only works if it
-    /// is still active.
-    /// </summary>
     public void EnablePanel(GameObject ActiveMenu)
     {
+        weaponSelectionPanel.SetActive(false);
         mapSelectionPanel.SetActive(false);
         mainMenuPanel.SetActive(false);
 

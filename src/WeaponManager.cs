@@ -181,7 +181,7 @@ public class WeaponManager : MonoBehaviour
 
         if (SaveManager.Instance.isWeaponOwned(currentIndex))
         {
-            costText.text = string.Empty + weaponDescriptionPanel[currentIndex];
+            costText.text = string.Empty;
             purchaseButton[currentIndex].gameObject.SetActive(false);
             lockImage[currentIndex].SetActive(false);
             equippedImage.SetActive(true);
@@ -251,7 +251,6 @@ public class WeaponManager : MonoBehaviour
         else
         {
             SaveManager.Instance.state.isHealthPurchased = false;
-            SaveManager.Instance.state.addStamina += 50;
             StopAllCoroutines();
             StartCoroutine(ShowStatusText("Insufficient Cash!"));
         }
@@ -263,6 +262,7 @@ public class WeaponManager : MonoBehaviour
         if (SaveManager.Instance.BuyStamina(500))
         {
             SaveManager.Instance.state.isStaminaPurchased = true;
+            SaveManager.Instance.state.addStamina += 50;
             StopAllCoroutines();
             StartCoroutine(ShowStatusText("Successfully Purchased!"));
         }

@@ -170,8 +170,9 @@ public class GameTests
         Assert.Equal("powerUpDescription0: inactive", Show("powerUpDescription0"));
         var saved = Saved();
         Assert.Equal((0, 100, true, true), (saved.gold, saved.addHealth, saved.isHealthPurchased, saved.isStaminaPurchased));
-        Play("call WeaponManager.OnStaminaBuy");
+        Play("call WeaponManager.OnStaminaBuy\ncall WeaponManager.OnHealthBuy");
         Assert.Equal("statusText: active, text \"Insufficient Cash!\"", Show("statusText"));
+        Assert.Equal("50", Get("SaveManager.state.addStamina"));
     }
 
     [Fact]
@@ -207,8 +208,9 @@ public class GameTests
     [Fact]
     public void SelectionTabsSwitchPanelsAndSprites()
     {
-        Play(ToMenu + "\ncall SelectionPanelManager.OnMissionSelection");
+        Play(ToMenu + "\ncall SelectionPanelManager.OnWeaponSelection\ncall SelectionPanelManager.OnMissionSelection");
         Assert.Equal("mapSelectionPanel: active", Show("mapSelectionPanel"));
+        Assert.Equal("weaponSelectionPanel: inactive", Show("weaponSelectionPanel"));
         Assert.Equal("missionButtonImage: active, sprite tappedMissionImage", Show("missionButtonImage"));
         Assert.Equal("inventoryButtonImage: active, sprite unTappedInventory", Show("inventoryButtonImage"));
         Play("call SelectionPanelManager.OnWeaponSelection");
@@ -305,9 +307,16 @@ public class GameTests
         Assert.Equal("100", Get("vThirdPersonController.currentHealth"));
         Assert.Equal("adDialogBox: inactive", Show("adDialogBox"));
         Assert.Equal("1", Get("Time.timeScale"));
-        Play("wait 1.1\nset vThirdPersonController.currentHealth 20\nwait 0.1\ncall GameManager.OnCloseButton\nwait 1.2");
+        Play("set vThirdPersonController.currentHealth 20\ncall GameManager.OnPauseButton\nwait 1.2");
+        Assert.Equal("pausePanel: active", Show("pausePanel"));
+        Play("call GameManager.OnResumeButton\nwait 0.1");
+        Assert.Equal("adDialogBox: active", Show("adDialogBox"));
+        Play("call GameManager.OnCloseButton\nwait 1.2");
         Assert.Equal("adDialogBox: inactive", Show("adDialogBox"));
         Assert.Equal("1", Get("Time.timeScale"));
+        // The refill is paid, so the multiply video after a win doubles the reward.
+        Play("destroy Enemy0\ndestroy Enemy1\nwait 0.1\ncall GameManager.OnMultiplayRewardButton\nwait 0.1");
+        Assert.Equal(200, Saved().gold);
     }
 
     [Fact]
@@ -321,7 +330,7 @@ public class GameTests
     [Fact]
     public void WinningLevelZeroBanksAndGrantsThenTheMultiplyVideoBanksTheRewardAgain()
     {
-        Play(ToWatchedMatch + "\ndestroy Enemy0\nwait 0.1");
+        Play(ToWatchedMatch + "\ncall GameManager.WatchGrenadeVideo\nset vThirdPersonController.currentHealth 20\ndestroy Enemy0\nwait 0.1");
         Assert.Equal(0, Saved().gold);
         Play("destroy Enemy1\nwait 0.1");
         var saved = Saved();
@@ -331,14 +340,17 @@ public class GameTests
         Assert.Matches("^ad: (Google|Heyzap) interstitial shown", Play("wait 1"));
         Assert.Equal("gameWinPanel: active", Show("gameWinPanel"));
         Assert.Equal("0", Get("Time.timeScale"));
-        Play("call GameManager.OnMultiplayRewardButton\nwait 0.1");
+        Play("click multiplyRewardButton\nwait 0.1");
+        Assert.Equal(200, Saved().gold);
+        Assert.Contains("multiplyRewardButton can't be tapped", Play("wait 1.1\nclick multiplyRewardButton\nwait 0.1"));
         Assert.Equal(200, Saved().gold);
     }
 
     [Fact]
     public void PauseFreezesAfterItsAdResumeRunsRestartReloadsAndHomeReturns()
     {
-        Play(ToWatchedMatch);
+        Play(ToWatchedMatch + "\ncall GameManager.OnPauseButton\nwait 0.2\ncall GameManager.OnResumeButton\nwait 0.5");
+        Assert.Equal("1", Get("Time.timeScale"));
         Assert.Contains("ad: ", Play("call GameManager.OnPauseButton\nwait 0.6"));
         Assert.Equal("pausePanel: active", Show("pausePanel"));
         Assert.Equal("0", Get("Time.timeScale"));
@@ -346,7 +358,7 @@ public class GameTests
         Assert.Equal("pausePanel: inactive", Show("pausePanel"));
         Assert.Equal("1", Get("Time.timeScale"));
         Assert.Contains("scene GamePlay loaded", Play("call GameManager.OnRestartButton\nwait 1.1"));
-        Assert.Contains("scene MainMenu loaded", Play("call GameManager.OnHomeButton\nwait 1.1"));
+        Assert.Equal("scene MainMenu loaded", Play("call GameManager.OnHomeButton\nwait 1.1").Split('\n').First(l => l.StartsWith("scene")));
     }
 
     [Fact]
@@ -362,6 +374,9 @@ public class GameTests
         Play("call GameManager.OnPauseButton\nwait 0.6\ncall GameManager.OnCancelGrenadeVideo");
         Assert.Equal("1", Get("Time.timeScale"));
         Assert.Equal("pausePanel: inactive", Show("pausePanel"));
+        // The grenade video's reward is no refill, even when no video is ready to be shown for it.
+        Play("set vThirdPersonController.currentHealth 50\ncall GameManager.OnRefillHealthButton\nwait 0.1");
+        Assert.Equal("50", Get("vThirdPersonController.currentHealth"));
     }
 
     [Fact]

@@ -117,6 +117,7 @@ namespace Invector.CharacterController
             if (GoogleMobileAdsManager.Instance.isVideoWatched && isRefillVideo)
             {
                 GoogleMobileAdsManager.Instance.isVideoWatched = false;
+                isRefillVideo = false;
                 RefillHealth();
                 Time.timeScale = 1;
             }
@@ -124,6 +125,9 @@ namespace Invector.CharacterController
             if (GoogleMobileAdsManager.Instance.isVideoWatched && isMulitplyReward)
             {
                 GoogleMobileAdsManager.Instance.isVideoWatched = false;
+                isMulitplyReward = false;
+                // Paid once: the button goes, so the doubled reward can't be banked again.
+                multiplyRewardButton.gameObject.SetActive(false);
                 MultiplyReward();
                 Time.timeScale = 1;
             }
@@ -251,8 +255,9 @@ namespace Invector.CharacterController
         {       
 
             // Offer a refill video when health is in 2..30 and a video is ready; once the player
-            // cancels, isVideoCancel stops the offer for the rest of the match.
-            if (GoogleMobileAdsManager.Instance.isVideoReady && player.currentHealth <= 30 && player.currentHealth>1 && !isVideoCancel )
+            // cancels, isVideoCancel stops the offer for the rest of the match. It never covers the
+            // win or pause panel.
+            if (GoogleMobileAdsManager.Instance.isVideoReady && player.currentHealth <= 30 && player.currentHealth>1 && !isVideoCancel && !isGameWin && !pausePanel.activeSelf)
             {
                 EnablePanel(adDialogBox);
                 Time.timeScale = 0;
@@ -342,10 +347,6 @@ namespace Invector.CharacterController
 
         private IEnumerator LoadAsynchronously(string sceneName)
         {
-            // This loads GamePlay synchronously before the requested scene starts loading
-            // asynchronously.
-            SceneManager.LoadScene("GamePlay");
-            
             AsyncOperation operation = SceneManager.LoadSceneAsync(sceneName);
 
             loadingPanel.SetActive(true);
@@ -418,6 +419,8 @@ namespace Invector.CharacterController
         public void OnResumeButton()
         {
             Time.timeScale = 1;
+            // A resume before the pause's delayed freeze cancels it.
+            CancelInvoke("TimeScale");
             isResumed = true;
             SoundManager.Instance.PlayButtonSound();
 

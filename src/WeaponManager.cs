@@ -65,12 +65,14 @@ public class WeaponManager : MonoBehaviour
         {
             GoogleMobileAdsManager.Instance.isVideoWatched = false;
             SaveManager.Instance.state.isHealthPurchased = true;
+            SaveManager.Instance.state.addHealth += 100;
         }
 
         if (GoogleMobileAdsManager.Instance.isVideoWatched == true && isHealthAdWatched == false)
         {
             GoogleMobileAdsManager.Instance.isVideoWatched = false;
             SaveManager.Instance.state.isStaminaPurchased = true;
+            SaveManager.Instance.state.addStamina += 50;
         }
 
         // Both ad buttons stay enabled only while a Google rewarded video is loaded.
@@ -250,7 +252,6 @@ public class WeaponManager : MonoBehaviour
         }
         else
         {
-            SaveManager.Instance.state.isHealthPurchased = false;
             StopAllCoroutines();
             StartCoroutine(ShowStatusText("Insufficient Cash!"));
         }
@@ -268,7 +269,6 @@ public class WeaponManager : MonoBehaviour
         }
         else
         {
-            SaveManager.Instance.state.isStaminaPurchased = false;
             StopAllCoroutines();
             StartCoroutine(ShowStatusText("Insufficient Cash!"));
         }
@@ -288,12 +288,14 @@ public class WeaponManager : MonoBehaviour
     public void OnWatchAdHealth()
     {
         isHealthAdWatched = true;
+        isStaminaAdWatched = false;
         GoogleMobileAdsManager.Instance.ShowRewardBasedVideo();
     }
 
     public void OnWatchAdStamina()
     {
         isStaminaAdWatched = true;
+        isHealthAdWatched = false;
         GoogleMobileAdsManager.Instance.ShowRewardBasedVideo();
     }
 

@@ -173,6 +173,7 @@ public class GameTests
         Play("call WeaponManager.OnStaminaBuy\ncall WeaponManager.OnHealthBuy");
         Assert.Equal("statusText: active, text \"Insufficient Cash!\"", Show("statusText"));
         Assert.Equal("50", Get("SaveManager.state.addStamina"));
+        Assert.Equal(("True", "True"), (Get("SaveManager.state.isHealthPurchased"), Get("SaveManager.state.isStaminaPurchased")));
     }
 
     [Fact]
@@ -181,10 +182,12 @@ public class GameTests
         Play(ToMenu);
         Assert.Equal("plusHealth: active, interactable True", Show("plusHealth"));
         Play("call WeaponManager.OnWatchAdHealth\nwait 0.1");
-        Assert.Equal("True", Get("SaveManager.state.isHealthPurchased"));
+        Assert.Equal(("True", "100"), (Get("SaveManager.state.isHealthPurchased"), Get("SaveManager.state.addHealth")));
         Assert.Equal("False", Get("GoogleMobileAdsManager.isVideoWatched"));
         Assert.Equal("0", Get("SaveManager.state.gold"));
         Assert.Equal("plusStamina: active, interactable False", Show("plusStamina"));
+        Play("wait 1.1\ncall WeaponManager.OnWatchAdStamina\nwait 0.1");
+        Assert.Equal(("True", "50"), (Get("SaveManager.state.isStaminaPurchased"), Get("SaveManager.state.addStamina")));
     }
 
     [Fact]

@@ -149,9 +149,9 @@ public class WeaponManager : MonoBehaviour
 
     public void HideAllWeaponImagePanel()
     {
-        foreach(GameObject shortGun in weaponImagePanel)
+        foreach(GameObject weaponImage in weaponImagePanel)
         {
-            shortGun.SetActive(false);
+            weaponImage.SetActive(false);
         }
     }
 

@@ -63,7 +63,7 @@ namespace Invector.CharacterController
         private bool isRunOneTime = true;
         private bool isGameOver;
         public bool isHintButtonPressed = true;
-        private int j;
+        private int tutorialIndex;
 
         private void Awake()
         {
@@ -224,10 +224,10 @@ namespace Invector.CharacterController
                     SaveManager.Instance.state.addHealth += 50;
                 }
                 // Unlock the next level, e.g. clearing level 2 unlocks level 3.
-                int currentLevel = SaveManager.Instance.state.currentLevel + 1;
-                if (!SaveManager.Instance.isLevelUnlocked(currentLevel))
+                int nextLevel = SaveManager.Instance.state.currentLevel + 1;
+                if (!SaveManager.Instance.isLevelUnlocked(nextLevel))
                 {
-                    SaveManager.Instance.UnlockLevel(currentLevel);
+                    SaveManager.Instance.UnlockLevel(nextLevel);
                 }
 
                 // The base reward is banked before the panel shows, so the doubling video later
@@ -300,12 +300,12 @@ namespace Invector.CharacterController
         }
 
         /// <summary>
-        /// j counts shown images; once it equals the image count the tutorial closes and play
-        /// resumes.
+        /// tutorialIndex counts shown images; once it equals the image count the tutorial closes and
+        /// play resumes.
         /// </summary>
         public void NextTutorial()
         {
-            if (j == tutorialImages.Length)
+            if (tutorialIndex == tutorialImages.Length)
             {
                 Time.timeScale = 1;
                 EnablePanel(gamePlayPanel);
@@ -317,10 +317,10 @@ namespace Invector.CharacterController
                 for (int i = 0; i < tutorialImages.Length; i++)
                 {
                     tutorialImages[i].SetActive(false);
-                    tutorialImages[j].SetActive(true);
+                    tutorialImages[tutorialIndex].SetActive(true);
                 }
             }
-            j++;
+            tutorialIndex++;
         }
 
         /// <summary>

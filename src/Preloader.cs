@@ -20,7 +20,7 @@ public class Preloader : MonoBehaviour {
         // switches when that load completes.
         yield return new WaitForSeconds(3);
 
-        AsyncOperation operation = SceneManager.LoadSceneAsync("MainMenu");
+        SceneManager.LoadSceneAsync("MainMenu");
     }
 
    

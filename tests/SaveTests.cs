@@ -4,7 +4,7 @@ using Xunit;
 // The engine and its PlayerPrefs are one for the whole run, as on a phone.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Job 22: the save rules, through SaveManager on an engine object.</summary>
+/// <summary>The save rules, through SaveManager on an engine object.</summary>
 public class SaveTests
 {
     readonly SaveManager save;
